@@ -348,7 +348,7 @@ namespace mx_lanbypass_ctl_csharp
                             rsp_mode--;
                         }
                     }
-                    else if ((mode == 2) || (mode == 1))
+                    else if ((mode == 0) || (mode == 1))
                     {
                         // The value sent to the device is the user's mode plus one, matching the
                         // decrement applied on read. For example, -m 1 is written as 2.
