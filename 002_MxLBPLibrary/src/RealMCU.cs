@@ -46,6 +46,9 @@ namespace MxLBPLibrary
                 }
                 try
                 {
+                    // A reply left over from an earlier request that timed out would be read as
+                    // this one's.
+                    port.DiscardInBuffer();
                     port.Write(new byte[] { (byte)command, (byte)operation, (byte)value, (byte)timeout }, 0, 4);
                     byte[] head = ReadBytes(port, 2);
                     status = head[0];
