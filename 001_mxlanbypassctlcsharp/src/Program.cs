@@ -149,8 +149,8 @@ namespace mx_lanbypass_ctl_csharp
         static void ExitProcess(string item)
         {
             System.Console.WriteLine("[ERROR] " + item);
-            // The exit status is whatever Environment.ExitCode currently holds.
-            System.Environment.Exit(System.Environment.ExitCode);
+            // A nonzero exit status tells a calling script that the command failed.
+            System.Environment.Exit(1);
         }
 
         /// <summary>
@@ -451,6 +451,7 @@ namespace mx_lanbypass_ctl_csharp
                     else
                     {
                         System.Console.WriteLine("[ERROR] Wrong action!\n");
+                        System.Environment.ExitCode = 1;
                     }
                 });
         }

@@ -27,7 +27,8 @@ namespace MxLBPTests
             _socat = Process.Start("socat", "pty,raw,echo=0,link=" + mcu + " pty,raw,echo=0,link=" + Port);
             SpinWait.SpinUntil(() => File.Exists(mcu) && File.Exists(Port), 10000);
             _stub = Process.Start("dotnet", Path.Combine(AppContext.BaseDirectory, "McuStub.dll") + " " + mcu);
-            SpinWait.SpinUntil(() => EndToEndTests.Run(Port, "-c 8").Contains("1.2.3"), 30000);
+            int exitCode;
+            SpinWait.SpinUntil(() => EndToEndTests.Run(Port, "-c 8", out exitCode).Contains("1.2.3"), 30000);
         }
 
         public void Dispose()
@@ -50,7 +51,7 @@ namespace MxLBPTests
         /// <summary>
         /// Runs the built tool as its own process, since it ends through Environment.Exit.
         /// </summary>
-        public static string Run(string port, string args)
+        public static string Run(string port, string args, out int exitCode)
         {
             ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "mx-lanbypass-ctl_csharp.dll") + " " + args);
             start.RedirectStandardOutput = true;
@@ -59,12 +60,14 @@ namespace MxLBPTests
             {
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
+                exitCode = process.ExitCode;
                 return output.Trim();
             }
         }
 
         /// <summary>
-        /// Every run prints exactly the expected text; a set is followed by a plain read.
+        /// Every run prints exactly the expected text; a set is followed by a plain read. A printed
+        /// error ends with exit status 1, anything else with 0.
         /// </summary>
         [Theory]
         [InlineData("Current Relay Mode is By Pass.", "-c 0 -m 2", "-c 0")]
@@ -85,14 +88,18 @@ namespace MxLBPTests
         {
             foreach (string args in runs)
             {
-                Assert.Equal(expected, Run(_board.Port, args));
+                int exitCode;
+                Assert.Equal(expected, Run(_board.Port, args, out exitCode));
+                Assert.Equal(expected.StartsWith("[ERROR]") ? 1 : 0, exitCode);
             }
         }
 
         [Fact]
         public void MissingPortFails()
         {
-            Assert.Equal("[ERROR] Get Relay Mode fail", Run(Path.Combine(Path.GetTempPath(), "no-such-port"), "-c 0"));
+            int exitCode;
+            Assert.Equal("[ERROR] Get Relay Mode fail", Run(Path.Combine(Path.GetTempPath(), "no-such-port"), "-c 0", out exitCode));
+            Assert.Equal(1, exitCode);
         }
     }
 }
