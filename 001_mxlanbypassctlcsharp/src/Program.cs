@@ -453,6 +453,14 @@ namespace mx_lanbypass_ctl_csharp
                         System.Console.WriteLine("[ERROR] Wrong action!\n");
                         System.Environment.ExitCode = 1;
                     }
+                })
+                .WithNotParsed(errors =>
+                {
+                    // A help or version request is no failure; any other parse error is.
+                    if (!errors.IsHelp() && !errors.IsVersion())
+                    {
+                        System.Environment.ExitCode = 1;
+                    }
                 });
         }
     }

@@ -94,6 +94,20 @@ namespace MxLBPTests
             }
         }
 
+        /// <summary>
+        /// A parse error fails; a help or version request does not.
+        /// </summary>
+        [Theory]
+        [InlineData(1, "-c x")]
+        [InlineData(0, "--help")]
+        [InlineData(0, "--version")]
+        public void ParseErrorFails(int expected, string args)
+        {
+            int exitCode;
+            Run(_board.Port, args, out exitCode);
+            Assert.Equal(expected, exitCode);
+        }
+
         [Fact]
         public void MissingPortFails()
         {
