@@ -450,8 +450,7 @@ namespace mx_lanbypass_ctl_csharp
                     }
                     else
                     {
-                        System.Console.WriteLine("[ERROR] Wrong action!\n");
-                        System.Environment.ExitCode = 1;
+                        ExitProcess("Wrong action!\n");
                     }
                 })
                 .WithNotParsed(errors =>
