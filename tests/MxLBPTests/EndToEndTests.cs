@@ -27,8 +27,7 @@ namespace MxLBPTests
             _socat = Process.Start("socat", "pty,raw,echo=0,link=" + mcu + " pty,raw,echo=0,link=" + Port);
             SpinWait.SpinUntil(() => File.Exists(mcu) && File.Exists(Port), 10000);
             _stub = Process.Start("dotnet", Path.Combine(AppContext.BaseDirectory, "McuStub.dll") + " " + mcu);
-            int exitCode;
-            SpinWait.SpinUntil(() => EndToEndTests.Run(Port, "-c 8", out exitCode).Contains("1.2.3"), 30000);
+            SpinWait.SpinUntil(() => EndToEndTests.Run(Port, "-c 8", out _).Contains("1.2.3"), 30000);
         }
 
         public void Dispose()
